@@ -71,6 +71,10 @@ namespace NaccsDataConverter.Classes {
         /// </summary>
         private const int CnLengthPos = 393;
         private const int CnLengthLen = 6;
+        /// <summary>
+        /// The EDI newline is CRLF on every platform, not Environment.NewLine.
+        /// </summary>
+        private const string CnNewLine = "\r\n";
         private List<string> _Items = new List<string>();
         /// <summary>
         /// 行情報
@@ -89,7 +93,7 @@ namespace NaccsDataConverter.Classes {
             if (value.Length > CnHeaderLen) {
                 // A message is accepted only when its first newline sits at index 398, closing a
                 // 398-character header line; text of 400 characters or fewer is rejected.
-                result = (value.IndexOf(Environment.NewLine) == CnHeaderLen - 2);
+                result = (value.IndexOf(CnNewLine) == CnHeaderLen - 2);
             }
             return result;
         }
@@ -100,7 +104,7 @@ namespace NaccsDataConverter.Classes {
             string init = "";
             // Every header starts as 398 spaces plus a newline, so unset fields read as blanks.
             init = init.PadRight(CnHeaderLen - 2, ' ');    //空白で初期化
-            init += Environment.NewLine;                       //末尾に改行を入れる
+            init += CnNewLine;                                 //末尾に改行を入れる
             mHeaderChars = init.ToCharArray();
         }
         /// <summary>
@@ -111,7 +115,7 @@ namespace NaccsDataConverter.Classes {
             set {
                 //改行コードを置換えて格納
                 string naccsdata = value.Replace("\r", "");
-                naccsdata = naccsdata.Replace("\n", Environment.NewLine);
+                naccsdata = naccsdata.Replace("\n", CnNewLine);
                 // Header keeps only the first 398 characters of the whole text.
                 this.Header = naccsdata;
                 if (naccsdata.Length > CnHeaderLen) {
@@ -147,7 +151,7 @@ namespace NaccsDataConverter.Classes {
                 StringBuilder result = new StringBuilder();
                 foreach (string rec in Items) {
                     // Each item is followed by a newline, including the last.
-                    result.AppendLine(rec);
+                    result.Append(rec).Append(CnNewLine);
                 }
                 return result.ToString();
             }
@@ -155,8 +159,8 @@ namespace NaccsDataConverter.Classes {
                 _Items.Clear();
                 if (!string.IsNullOrEmpty(value)) {
                     string eddibody = value;
-                    if (!eddibody.EndsWith(Environment.NewLine)) {
-                        eddibody += Environment.NewLine;
+                    if (!eddibody.EndsWith(CnNewLine)) {
+                        eddibody += CnNewLine;
                     }
                     // The final newline is removed before splitting, so a trailing newline does
                     // not yield an empty last item; the two characters removed assume a CRLF
