@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Text;
+using NaccsDataConverter.Classes;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -10,8 +10,6 @@ namespace NaccsDataConverter.Tests {
     /// Writes NACCS EDI messages for the tests: a 398-character header line, CRLF, one item a line.
     /// </summary>
     static class Edi {
-        public static readonly Encoding ShiftJis = Encoding.GetEncoding("shift-jis");
-
         public static string Header(string jobCode) {
             return ("ABC" + jobCode.PadRight(5) + "SENDER01").PadRight(392) + "000000";
         }
@@ -21,9 +19,8 @@ namespace NaccsDataConverter.Tests {
         }
 
         public static string Write(string folder, string name, string text) {
-            Directory.CreateDirectory(folder);
             string path = Path.Combine(folder, name);
-            File.WriteAllText(path, text, ShiftJis);
+            FileUtil.AppendWrite(path, text, ConverterDefine.FileEncoding);
             return path;
         }
 

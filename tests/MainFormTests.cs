@@ -23,8 +23,7 @@ namespace NaccsDataConverter.Tests {
         }
 
         static DragEventArgs Drag(IDataObject data) {
-            DragEventArgs e = new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy);
-            return e;
+            return new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy);
         }
 
         static void Handle(MainForm form, string handler, DragEventArgs e) {
@@ -86,7 +85,7 @@ namespace NaccsDataConverter.Tests {
 
                 Assert.Equal(new[] { "変換中(0/1ファイル完了)", "変換中(1/1ファイル完了)", "box:変換成功", "NaccsDataConverter" }, seen);
             }
-            string output = File.ReadAllText(Path.Combine(folder, "変換済み", "in.txt"), Edi.ShiftJis);
+            string output = File.ReadAllText(Path.Combine(folder, "変換済み", "in.txt"), ConverterDefine.FileEncoding);
             Assert.StartsWith(Edi.Header("IFA").Substring(0, 392), output);
         }
 
@@ -126,7 +125,7 @@ namespace NaccsDataConverter.Tests {
 
             Assert.Contains("box:変換失敗", seen);
             Assert.True(File.Exists(Path.Combine(parent, "変換済み", "good.txt")));
-            string[] errors = File.ReadAllLines(errorFile, Edi.ShiftJis).OrderBy(l => l).ToArray();
+            string[] errors = File.ReadAllLines(errorFile, ConverterDefine.FileEncoding).OrderBy(l => l).ToArray();
             Assert.Equal(new[] {
                 locked + " " + ConverterDefine.FileReadError,
                 other + " " + ConverterDefine.FileNotCovered,
