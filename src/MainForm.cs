@@ -165,6 +165,8 @@ namespace NaccsDataConverter {
             int doneFileCount = 0;
             int errorCount = 0;
             bool isError = false;
+            // A drop while DoEvents runs would start a second batch inside this one.
+            this.pnMain.AllowDrop = false;
             try {
                 // The error file from a previous run is removed first, because WriteError only
                 // appends and would otherwise mix runs.
@@ -209,6 +211,7 @@ namespace NaccsDataConverter {
                 }
                 // Restores the caption that ExcuteStatus replaced with the progress text.
                 this.Text = caption;
+                this.pnMain.AllowDrop = true;
             }
         }
         /// <summary>
@@ -217,7 +220,7 @@ namespace NaccsDataConverter {
         private void ExcuteStatus(int count, int max) {
             this.Text = string.Format(ConverterDefine.MsgExcuting, count, max);
             // Pumps messages so the caption updates during the synchronous loop; this also lets
-            // new drops and clicks run in the middle of a batch.
+            // clicks run in the middle of a batch, while ExcuteConvert refuses new drops.
             System.Windows.Forms.Application.DoEvents();
         }
         private void WriteError(string destFolder, string file, Exception e) {

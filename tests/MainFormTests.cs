@@ -52,6 +52,8 @@ namespace NaccsDataConverter.Tests {
 
         [Fact]
         public void Start_OpensWindowWithGuideAndLoadsTables() {
+            // A table another program reads, as one in a folder the user may not write, is still loaded.
+            using (new FileStream(PathInfo.ItemTablePath("IFA"), FileMode.Open, FileAccess.Read, FileShare.Read))
             using (MainForm form = Open()) {
                 Assert.Equal("NaccsDataConverter", form.Text);
                 Assert.Equal("ここにファイルまたはフォルダをドラッグアンドドロップ", ((Label)Field(form, "lbGuide")).Text);
@@ -81,9 +83,15 @@ namespace NaccsDataConverter.Tests {
             string file = Edi.Write(folder, "in.txt", Edi.Message("IFA", "ITEM1", "AB", "CD", "42"));
 
             using (MainForm form = Open()) {
+                Panel panel = (Panel)Field(form, "pnMain");
+                List<bool> dropAllowed = new List<bool>();
+                form.TextChanged += (s, e) => dropAllowed.Add(panel.AllowDrop);
                 List<string> seen = Drop(form, file);
 
                 Assert.Equal(new[] { "変換中(0/1ファイル完了)", "変換中(1/1ファイル完了)", "box:変換成功", "NaccsDataConverter" }, seen);
+                // No second batch can be dropped in while this one runs.
+                Assert.Equal(new[] { false, false, false }, dropAllowed);
+                Assert.True(panel.AllowDrop);
             }
             string output = File.ReadAllText(Path.Combine(folder, "変換済み", "in.txt"), ConverterDefine.FileEncoding);
             Assert.StartsWith(Edi.Header("IFA").Substring(0, 392), output);

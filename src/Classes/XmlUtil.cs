@@ -13,7 +13,7 @@ namespace NaccsDataConverter.Classes {
         /// </summary>
         public static T LoadFromFile<T>(string xmlFileName) where T : class {
             XmlSerializer xml = new XmlSerializer(typeof(T));
-            using (Stream stream = new FileStream(xmlFileName, System.IO.FileMode.Open)) {
+            using (Stream stream = new FileStream(xmlFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read)) {
                 T result = xml.Deserialize(stream) as T;
                 return result;
             }
