@@ -132,18 +132,18 @@ namespace NaccsDataConverter.Classes {
         public string Header {
             get { return new string(mHeaderChars); }
             set {
-                string eddihed = value;
+                string header = value;
                 //長さ合わせ
-                if (eddihed.Length >= CnHeaderLen) {
+                if (header.Length >= CnHeaderLen) {
                     // Longer input is cut to 398 characters and shorter input padded, so the
                     // trailing newline in mHeaderChars is never overwritten.
-                    eddihed = eddihed.Substring(0, CnHeaderLen - 2);
+                    header = header.Substring(0, CnHeaderLen - 2);
                 }
                 else {
-                    eddihed = eddihed.PadRight(CnHeaderLen - 2, ' ');
+                    header = header.PadRight(CnHeaderLen - 2, ' ');
                 }
                 //char配列にコピー
-                eddihed.CopyTo(0, mHeaderChars, 0, CnHeaderLen - 2 /*改行コードを除くサイズ*/);
+                header.CopyTo(0, mHeaderChars, 0, CnHeaderLen - 2 /*改行コードを除くサイズ*/);
             }
         }
         public string Body {
@@ -158,15 +158,15 @@ namespace NaccsDataConverter.Classes {
             set {
                 _Items.Clear();
                 if (!string.IsNullOrEmpty(value)) {
-                    string eddibody = value;
-                    if (!eddibody.EndsWith(CnNewLine)) {
-                        eddibody += CnNewLine;
+                    string body = value;
+                    if (!body.EndsWith(CnNewLine)) {
+                        body += CnNewLine;
                     }
                     // The final newline is removed before splitting, so a trailing newline does
                     // not yield an empty last item; the two characters removed assume a CRLF
                     // newline.
-                    eddibody = eddibody.Substring(0, eddibody.Length - 2).Replace("\r", "");
-                    _Items.AddRange(eddibody.Split('\n'));
+                    body = body.Substring(0, body.Length - 2).Replace("\r", "");
+                    _Items.AddRange(body.Split('\n'));
                 }
             }
         }
@@ -182,9 +182,9 @@ namespace NaccsDataConverter.Classes {
             // table name such as IFA.
             get { return this.Header.Substring(CnJobcodePos - 1, CnJobcodeLen).TrimEnd(); }
             set {
-                string value2 = value.TrimEnd();
-                value2 = value2.PadRight(CnJobcodeLen, ' ');
-                value2.CopyTo(0, mHeaderChars, CnJobcodePos - 1, CnJobcodeLen);
+                string jobcode = value.TrimEnd();
+                jobcode = jobcode.PadRight(CnJobcodeLen, ' ');
+                jobcode.CopyTo(0, mHeaderChars, CnJobcodePos - 1, CnJobcodeLen);
             }
         }
         /// <summary>
@@ -204,13 +204,13 @@ namespace NaccsDataConverter.Classes {
                 return result;
             }
             set {
-                string value2 = value.ToString();
-                if (value2.Length > CnLengthLen) {
+                string digits = value.ToString();
+                if (digits.Length > CnLengthLen) {
                     // A value longer than six digits is stored as 000000 rather than being cut.
-                    value2 = "0";
+                    digits = "0";
                 }
-                value2 = value2.PadLeft(CnLengthLen, '0');
-                value2.CopyTo(0, mHeaderChars, CnLengthPos - 1, CnLengthLen);
+                digits = digits.PadLeft(CnLengthLen, '0');
+                digits.CopyTo(0, mHeaderChars, CnLengthPos - 1, CnLengthLen);
             }
         }
     }
