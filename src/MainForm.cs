@@ -186,9 +186,9 @@ namespace NaccsDataConverter {
                     }
                     //変換に成功した場合はファイルを出力
                     if (convertedValue != null) {
-                        // Despite its name, AppendWrite overwrites, so converting the same file
-                        // again replaces its earlier output.
-                        FileUtil.AppendWrite(PathInfo.ConvertedFilePath(destFolder, Path.GetFileName(currentFile)), convertedValue, ConverterDefine.FileEncoding);
+                        // WriteAll overwrites, so converting the same file again replaces its
+                        // earlier output.
+                        FileUtil.WriteAll(PathInfo.ConvertedFilePath(destFolder, Path.GetFileName(currentFile)), convertedValue, ConverterDefine.FileEncoding);
                     }
                     doneFileCount++;
                     ExcuteStatus(doneFileCount, files.Length);

@@ -20,7 +20,7 @@ namespace NaccsDataConverter.Tests {
 
         public static string Write(string folder, string name, string text) {
             string path = Path.Combine(folder, name);
-            FileUtil.AppendWrite(path, text, ConverterDefine.FileEncoding);
+            FileUtil.WriteAll(path, text, ConverterDefine.FileEncoding);
             return path;
         }
 

@@ -250,7 +250,7 @@ namespace NaccsDataConverter.Classes {
         /// <param name="path"></param>
         /// <param name="value"></param>
         /// <param name="encoding"></param>
-        public static void AppendWrite(string path, string value, Encoding encoding) {
+        public static void WriteAll(string path, string value, Encoding encoding) {
             CreateDirector(Path.GetDirectoryName(path));
             ReadOnlyCancel(path);
             // append=false: the file is truncated and rewritten.

@@ -26,12 +26,11 @@ namespace NaccsDataConverter.Classes {
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static string TrimString(string value, bool rightPadding) {
+        public static string TrimString(string value, bool rightAlign) {
             string result = string.Empty;
             if (!string.IsNullOrEmpty(value)) {
-                if (rightPadding) {
-                    // rightPadding means right-aligned, so leading spaces are trimmed and trailing
-                    // ones kept.
+                if (rightAlign) {
+                    // Right-aligned values keep trailing spaces and lose leading ones.
                     result = value.TrimStart();
                 }
                 else {
@@ -45,11 +44,11 @@ namespace NaccsDataConverter.Classes {
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static string FixedString(string value, int length, bool rightPadding) {
+        public static string FixedString(string value, int length, bool rightAlign) {
             // Output is always exactly `length` bytes unless a two-byte character would overflow,
             // in which case it is one byte short.
             string result = CutByteString(value, length);
-            if (rightPadding) {
+            if (rightAlign) {
                 result = BlankPadLeft(result, length);
             }
             else {
