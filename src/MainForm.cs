@@ -148,7 +148,7 @@ namespace NaccsDataConverter {
                 if (Directory.Exists(value)) {
                     // Only the top level of a dropped folder is read; subfolders, including the
                     // output folder from an earlier run, are not entered.
-                    result.AddRange(Directory.GetFiles(value, "*.*", SearchOption.TopDirectoryOnly));
+                    result.AddRange(Directory.GetFiles(value, "*.*", ConverterDefine.FileSearchOption));
                 }
                 else {
                     result.Add(value);

@@ -19,9 +19,6 @@ namespace NaccsDataConverter.Classes {
         public const string FileReadError = "ファイルが破損しています。";
         public const string FileEdiError = "NACCS EDI以外の形式です。";
         public const string FileNotCovered = "変換対象外のファイルです。";
-        /// <summary>
-        /// Not read by MainForm, which passes TopDirectoryOnly directly.
-        /// </summary>
         public const SearchOption FileSearchOption = SearchOption.TopDirectoryOnly;
         #endregion
         #region 列挙
