@@ -14,8 +14,7 @@ namespace NaccsDataConverter.Classes {
         public static T LoadFromFile<T>(string xmlFileName) where T : class {
             XmlSerializer xml = new XmlSerializer(typeof(T));
             using (Stream stream = new FileStream(xmlFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read)) {
-                T result = xml.Deserialize(stream) as T;
-                return result;
+                return xml.Deserialize(stream) as T;
             }
         }
         public static T LoadFromAssemblyResource<T>(string xmlResourceName) where T : class {
@@ -23,8 +22,7 @@ namespace NaccsDataConverter.Classes {
             Assembly asm = Assembly.GetExecutingAssembly();
             // If the resource name is not found the stream is null and Deserialize throws.
             using (Stream stream = asm.GetManifestResourceStream(xmlResourceName)) {
-                T result = xml.Deserialize(stream) as T;
-                return result;
+                return xml.Deserialize(stream) as T;
             }
         }
     }
